@@ -162,7 +162,7 @@ namespace Lore.Mono
 
             if (Input.GetKey(key) &&
                 delays[key] + repeatDelay <= Time.time &&
-                Time.frameCount % repeatPeriod == 0f)
+                periods[key] <= Time.time)
             {
                 Move(dir);
                 periods[key] = Time.time + repeatPeriod;
@@ -245,6 +245,7 @@ namespace Lore.Mono
             Camera.main.transform.position = new Vector3(transform.position.x, transform.position.y, Camera.main.transform.position.z);
             // +30 draws the player above everything else on its row.
             sr.sortingOrder = (World.Height - Position.y) * 100 + 30;
+            sr.color = Color;
 
             // Reveal circle
             foreach (var c in World.Cells.Where(c => c.Visible))

@@ -230,7 +230,7 @@ namespace Lore.Mono
 
 		private void MakeItems()
 		{
-			for (int i = 0; i < Items.Count; i++)
+			for (int i = 0; i < Assets.Items.Count; i++)
 			{
 				var cell = Cells.Where(c => !c.Solid && !Taken(c)).OrderBy(n => UnityEngine.Random.value).FirstOrDefault();
 				if (cell == null)
