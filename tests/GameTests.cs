@@ -84,25 +84,41 @@ namespace Lore.Tests
         {
             var mob = KeepOneMob();
             mob.Position = Carve(1);
+            World.Map[mob.Position.y][mob.Position.x] = 1;
 
             mob.Script.ArmorClass = 100;
             Game.Play("d");
             Assert.Equal($"You attack {mob.Script.name} and miss!", Log.Get().Last());
             Assert.Contains(mob, World.Mobs);
 
+            // The mob has health of its own, though its template is shared.
             mob.Script.ArmorClass = 0;
+            (player.DamageDie, player.DamageBonus) = (1, mob.Script.MaxHealth - 2);
+            Game.Play("d");
+            Assert.Equal($"You deal {mob.Script.MaxHealth - 1} damage to {mob.Script.name}!", Log.Get().Last());
+            Assert.Contains(mob, World.Mobs);
+
+            (player.DamageDie, player.DamageBonus) = (12, 3);
             Game.Play("d");
             var damage = int.Parse(Regex.Match(Log.Get()[^2], $@"^You deal (\d+) damage to {mob.Script.name}!$").Groups[1].Value);
             Assert.InRange(damage, 1 + player.DamageBonus, player.DamageDie + player.DamageBonus);
             Assert.Equal($"You have slain {mob.Script.name}!", Log.Get().Last());
             Assert.Empty(World.Mobs);
+            Assert.Equal(0, World.Map[mob.Position.y][mob.Position.x]);
             Assert.Equal(start, player.Position);
         }
 
         [Fact]
         public void AMobInSightChasesAttacksAndSlaysThePlayer()
         {
-            var mob = KeepOneMob();
+            foreach (var other in World.Mobs.Skip(2).ToList())
+                other.Die();
+            // The first mob is shut in, with no way to the player, and waits.
+            var shutIn = World.Mobs[0];
+            shutIn.Position = start + new Vector2Int(0, 3);
+            foreach (var dir in Direction.Directions)
+                World.Map[shutIn.Position.y + dir.y][shutIn.Position.x + dir.x] = 1;
+            var mob = World.Mobs[1];
             var next = Carve(2) + Direction.West;
             World.Map[next.y][next.x] = 0;
             mob.Position = next + Direction.East;
@@ -110,6 +126,7 @@ namespace Lore.Tests
 
             Game.Play(" ");
             Assert.Equal(next, mob.Position);
+            Assert.Equal(start + new Vector2Int(0, 3), shutIn.Position);
             Game.Play(" ");
             Assert.Equal($"{mob.Script.name} attacks and misses!", Log.Get().Last());
 
@@ -145,6 +162,12 @@ namespace Lore.Tests
             Assert.NotSame(cells, World.Cells);
             Assert.Equal((width, height), (World.Width, World.Height));
             Assert.Equal("Level 2", player.LevelText.text);
+
+            // At another scale, the tiles and the camera follow that scale alone.
+            World.Instance.Generate(2f);
+            Game.Play("p");
+            Assert.All(World.Instance.transform.Cast<Transform>(), t => Assert.Equal(new Vector3(2, 2, 1), t.localScale));
+            Assert.Equal(24, Camera.main.orthographicSize);
         }
 
         [Fact]

@@ -11,11 +11,13 @@ namespace Lore.Mono
         public ScriptedMob Script;
 
         public Vector2Int Position { get; set; }
+        public float Health { get; set; }
         SpriteRenderer sr;
 
         void Start()
         {
             sr = gameObject.AddComponent<SpriteRenderer>();
+            Health = Script.MaxHealth;
             Refresh();
         }
 
@@ -28,7 +30,7 @@ namespace Lore.Mono
                 Mathf.Clamp(p.y, Position.y - Script.Sight, Position.y + Script.Sight) == p.y)
             {
                 var sightFilter = new ContactFilter2D();
-                sightFilter.layerMask = LayerMask.NameToLayer("Cell");
+                sightFilter.layerMask = 1 << LayerMask.NameToLayer("Cell");
                 sightFilter.minDepth = 0;
                 sightFilter.maxDepth = 0;
                 sightFilter.useTriggers = true;
@@ -43,9 +45,10 @@ namespace Lore.Mono
                 if (results[0].transform != null)
                 {
                     var path = World.CreatePath(Position.x, Position.y, Player.Instance.Position.x, Player.Instance.Position.y);
-                    // path[1] is the first step after the mob's own cell, so the path has to hold
-                    // at least two entries.
-                    Move(path[1] - Position);
+                    // path[1] is the first step after the mob's own cell; with no way to the player
+                    // the path is empty and the mob waits.
+                    if (path.Count > 1)
+                        Move(path[1] - Position);
                     return;
                 }
             }
@@ -120,6 +123,7 @@ namespace Lore.Mono
         public void Die()
         {
             World.Mobs.Remove(this);
+            World.Map[Position.y][Position.x] = 0;
             Destroy(gameObject);
         }
 

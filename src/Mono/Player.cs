@@ -52,6 +52,7 @@ namespace Lore.Mono
         }
 
         SpriteRenderer sr;
+        float cameraSize;
 
         public static Action PlayerMoved;
 
@@ -77,6 +78,7 @@ namespace Lore.Mono
             HitBonus = 8;
             Level = 1;
             Sight = 5;
+            cameraSize = Camera.main.orthographicSize;
 
             sr = GetComponent<SpriteRenderer>();
             if (sr == null)
@@ -95,9 +97,7 @@ namespace Lore.Mono
             transform.position = new Vector3(Position.x * World.Scale, Position.y * World.Scale, transform.position.z);
             transform.localScale = new Vector3(World.Scale, World.Scale, 1);
 
-            // This multiplies the camera size on every generation, so it grows once per level
-            // rather than being set.
-            Camera.main.orthographicSize *= World.Scale;
+            Camera.main.orthographicSize = cameraSize * World.Scale;
 
             LevelText.text = $"Level {World.Level}";
         }
@@ -220,12 +220,10 @@ namespace Lore.Mono
                 total += Random.Range(0, DamageDie) + 1;
             total += DamageBonus;
 
-            // Damage is subtracted from the Health on the mob's Script object, so every mob
-            // sharing that object takes the same damage.
-            mob.Script.Health -= total;
+            mob.Health -= total;
             Log.Add($"You deal {total} damage to {mob.Script.name}!");
 
-            if (mob.Script.Health <= 0)
+            if (mob.Health <= 0)
             {
                 mob.Die();
                 Log.Add($"You have slain {mob.Script.name}!");
@@ -275,7 +273,7 @@ namespace Lore.Mono
                     }
 
                     var sightFilter = new ContactFilter2D();
-                    sightFilter.layerMask = LayerMask.NameToLayer("Cell");
+                    sightFilter.layerMask = 1 << LayerMask.NameToLayer("Cell");
                     sightFilter.minDepth = 0;
                     sightFilter.maxDepth = 0;
                     sightFilter.useTriggers = true;

@@ -179,7 +179,7 @@ namespace Lore.Mono
 					var obj = new GameObject(string.Format("Cell[{0}]", i * Width + j));
 					obj.transform.SetParent(transform);
 					obj.transform.localPosition = new Vector2(j * Scale, i * Scale);
-					obj.transform.localScale = new Vector3(scale, scale, 1f);
+					obj.transform.localScale = new Vector3(Scale, Scale, 1f);
 					obj.layer = LayerMask.NameToLayer("Cell");
 
 					obj.AddComponent<BoxCollider2D>();
@@ -220,7 +220,7 @@ namespace Lore.Mono
 			var obj = new GameObject(typeof(T).ToString());
 			obj.transform.SetParent(transform);
 			obj.transform.localPosition = new Vector2(cell.Position.x * Scale, cell.Position.y * Scale);
-			obj.transform.localScale = new Vector3(scale, scale, 1f);
+			obj.transform.localScale = new Vector3(Scale, Scale, 1f);
 
 			var interactable = obj.AddComponent<T>();
 			interactable.Position = cell.Position;
@@ -239,7 +239,7 @@ namespace Lore.Mono
 				var obj = new GameObject(string.Format("Item[{0}]", i));
 				obj.transform.SetParent(transform);
 				obj.transform.localPosition = new Vector2(cell.Position.x * Scale, cell.Position.y * Scale);
-				obj.transform.localScale = new Vector3(scale, scale, 1f);
+				obj.transform.localScale = new Vector3(Scale, Scale, 1f);
 
 				var item = obj.AddComponent<Item>();
 
@@ -267,7 +267,7 @@ namespace Lore.Mono
 				var obj = new GameObject(string.Format("Mob[{0}]", i));
 				obj.transform.SetParent(transform);
 				obj.transform.localPosition = new Vector2(cell.Position.x * Scale, cell.Position.y * Scale);
-				obj.transform.localScale = new Vector3(scale, scale, 1f);
+				obj.transform.localScale = new Vector3(Scale, Scale, 1f);
 
 				var mob = obj.AddComponent<Mob>();
 

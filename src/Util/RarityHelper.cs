@@ -30,7 +30,7 @@ namespace Lore.Util
 
 				num -= (int)rarity;
 
-				if (num <= 0)
+				if (num < 0)
 					return rarity;
 			}
 
