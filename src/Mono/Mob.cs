@@ -38,7 +38,7 @@ namespace Lore.Mono
                 // Only the first hit is read below, so the buffer size just has to be at least
                 // one.
                 var results = new RaycastHit2D[(int)Script.Sight * 2];
-                var count = Physics2D.Raycast(transform.position, (Player.Instance.transform.position - transform.position).normalized, sightFilter, results, Script.Sight * World.Scale);
+                Physics2D.Raycast(transform.position, (Player.Instance.transform.position - transform.position).normalized, sightFilter, results, Script.Sight * World.Scale);
 
                 // The mob chases when the ray hit anything at all; otherwise it keeps still this
                 // turn, because the random wander is only in the else branch.

@@ -281,7 +281,7 @@ namespace Lore.Mono
                     // A ray can pass through roughly 2×Sight cells, so this caps how many cells
                     // along it are revealed.
                     var results = new RaycastHit2D[(int)Sight * 2];
-                    var count = Physics2D.Raycast(transform.position, (cell.transform.position - transform.position).normalized, sightFilter, results, Sight * World.Scale);
+                    Physics2D.Raycast(transform.position, (cell.transform.position - transform.position).normalized, sightFilter, results, Sight * World.Scale);
 
                     foreach (var result in results)
                     {
